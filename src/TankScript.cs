@@ -74,12 +74,12 @@ public class TankScript : MonoBehaviour {
 		for(int i=0;i<3;i++) {
 			GameObject o = GameObject.Find("Canvas").transform.GetChild(player-1).GetChild(i).gameObject;
 			if(o.GetComponent<Text>()) {
-				Color32 opacity = o.GetComponent<Text>().color;
+				Color opacity = o.GetComponent<Text>().color;
 				// The first three UI elements of this player are dimmed to 0.625 opacity.
 				o.GetComponent<Text>().color = new Color(opacity.r, opacity.g, opacity.b, 0.625f);
 			}
 			if(o.GetComponent<Image>()) {
-				Color32 opacity = o.GetComponent<Image>().color;
+				Color opacity = o.GetComponent<Image>().color;
 				o.GetComponent<Image>().color = new Color(opacity.r, opacity.g, opacity.b, 0.625f);
 			}
 		}
