@@ -78,6 +78,20 @@ public abstract class Match
         return script;
     }
 
+    /// <summary>How many shells have been fired since the last call.</summary>
+    protected static int Shells()
+    {
+        int count = 0;
+        for (GameObject shell; (shell = GameObject.Find("Shell(Clone)")) != null; count++)
+        {
+            shell.name = "Shell";
+        }
+        return count;
+    }
+
+    /// <summary>One of the level's prefabs, kept beside the tank under "Prefabs".</summary>
+    protected GameObject Prefab(string name) => game.tank.transform.parent.FindChild(name).gameObject;
+
     protected static GameObject Panel(int player) => GameObject.Find("Canvas").transform.GetChild(player - 1).gameObject;
 
     protected static string PanelText(int player, int child) => Panel(player).transform.GetChild(child).GetComponent<Text>().text;
