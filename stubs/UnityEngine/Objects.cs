@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
+        public virtual string name { get; set; }
 
         internal virtual bool alive => true;
 
@@ -28,10 +28,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in pair.Key.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
                 {
-                    if (field.DeclaringType != typeof(Object))
-                    {
-                        field.SetValue(pair.Value, Remap(field.GetValue(pair.Key), copies));
-                    }
+                    field.SetValue(pair.Value, Remap(field.GetValue(pair.Key), copies));
                 }
             }
             copy.name = source.name + "(Clone)";
@@ -155,6 +152,7 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
         public string tag => gameObject.tag;
 
