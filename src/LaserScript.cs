@@ -34,9 +34,8 @@ public class LaserScript : MonoBehaviour
             }
             if (body.transform.localScale.y > length)
             {
-                // Clamps the overshoot from the last growth step; this also sets the x and z scale
-                // to 1.
-                body.transform.localScale = new Vector3(1, length, 1);
+                // Clamps the overshoot from the last growth step.
+                body.transform.localScale = new Vector3(body.transform.localScale.x, length, body.transform.localScale.z);
             }
         }
         else
@@ -64,9 +63,8 @@ public class LaserScript : MonoBehaviour
             GameObject newLaser = Instantiate(laserObject, transform.position, transform.rotation) as GameObject;
             newLaser.transform.LookAt(newLaser.transform.position + direction);
             LaserScript laserScript = newLaser.GetComponent<LaserScript>();
-            // The copy is made from the laserObject prefab, so the decrement counts from the
-            // prefab's value, not from this segment's.
-            laserScript.bounces -= 1;
+            // The copy is made from laserObject, so its count is set from this segment's bounces.
+            laserScript.bounces = bounces - 1;
             laserScript.player = player;
         }
 
