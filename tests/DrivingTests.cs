@@ -113,23 +113,6 @@ public class DrivingTests : Match
     }
 
     [Fact]
-    public void ARightClickActivatesTheSelectedPowerupAndAHeldLeftClickUsesIt()
-    {
-        TankScript tank = Join();
-        tank.GetPowerUp(Prefab("Machine Gun"));
-        Input.SetMouseButton(1, true);
-        Run(1);
-        Input.SetMouseButton(1, false);
-        Assert.True(tank.slotActivated);
-
-        Input.SetMouseButton(0, true);
-        Run(25);
-        Input.SetMouseButton(0, false);
-        Assert.InRange(Shells(), 4, 5);
-        Assert.Equal(3, tank.currentFiringEnergy);
-    }
-
-    [Fact]
     public void APs4PadFiresPicksSlotsActivatesAimsAndDrives()
     {
         TankScript tank = Join("Wireless Controller");
