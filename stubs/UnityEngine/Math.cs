@@ -46,7 +46,6 @@ namespace UnityEngine
         public static Vector3 forward => new Vector3(0, 0, 1);
 
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
-        public Vector3 normalized => Normalize(this);
 
         public static Vector3 Normalize(Vector3 v)
         {
@@ -174,8 +173,6 @@ namespace UnityEngine
             float t = MathF.Sqrt(1 + f.z - r.x - u.y) * 2;
             return new Quaternion((f.x + r.z) / t, (f.y + u.z) / t, t / 4, (r.y - u.x) / t);
         }
-
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
