@@ -88,17 +88,24 @@ namespace UnityEngine
         /// <summary>The scripts on the collider's object and on the nearest object up its parents that has a Rigidbody.</summary>
         static void Deliver(Collider side, string message, object argument)
         {
-            Transform owner = side.transform;
-            while (owner != null && !owner.GetComponent<Rigidbody>())
-            {
-                owner = owner.parent;
-            }
+            Transform owner = BodyOf(side);
             var scripts = side.gameObject.components.OfType<MonoBehaviour>().ToList();
             if (owner != null)
             {
                 scripts = scripts.Union(owner.gameObject.components.OfType<MonoBehaviour>()).ToList();
             }
             scripts.ForEach(script => Send(script, message, argument));
+        }
+
+        /// <summary>The collider's object or the nearest one up its parents that has a Rigidbody; null if none has.</summary>
+        internal static Transform BodyOf(Collider collider)
+        {
+            Transform body = collider.transform;
+            while (body != null && !body.GetComponent<Rigidbody>())
+            {
+                body = body.parent;
+            }
+            return body;
         }
 
         static void Send(MonoBehaviour script, string method, object argument = null)

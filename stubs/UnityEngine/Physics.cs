@@ -69,11 +69,7 @@ namespace UnityEngine
 
         internal Collision(Collider other, Vector3 normal)
         {
-            Transform body = other.transform;
-            while (body != null && !body.GetComponent<Rigidbody>())
-            {
-                body = body.parent;
-            }
+            Transform body = Engine.BodyOf(other);
             gameObject = body != null ? body.gameObject : other.gameObject;
             collider = other;
             contacts = new[] { new ContactPoint { normal = normal } };
