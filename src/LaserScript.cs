@@ -77,6 +77,8 @@ public class LaserScript : MonoBehaviour
         if(col.gameObject.tag == "Player")
         {
             col.gameObject.GetComponent<TankScript>().TakeDamage(2, player);
+            hit = true;
+            rigidbody.isKinematic = true;
         }
         else if (col.gameObject.tag != "Laser")
         {

@@ -55,7 +55,7 @@ public class MineScript : MonoBehaviour
     void OnTriggerEnter(Collider col)
     {
         // The trigger hits a child of the tank, so the TankScript is read from the parent.
-        if (col.gameObject.tag == "Player" && col.transform.parent.gameObject.GetComponent<TankScript>().player != player)
+        if (col.gameObject.tag == "Player" && col.transform.parent.gameObject.GetComponent<TankScript>().player != player && !blownUp)
         {
             col.transform.parent.gameObject.GetComponent<TankScript>().TakeDamage(2, player);
             Explode();

@@ -53,7 +53,7 @@ public class StationScript : MonoBehaviour
         {
             StartCoroutine(Appear(item));
         }
-        else
+        else if (!item.GetComponent<PickupScript>().pickedUp)
         {
             item.transform.localScale = new Vector3(1, 1, 1);
         }

@@ -285,12 +285,12 @@ public class TankScript : MonoBehaviour {
 					}
 				}
 				else if(platform=="Mac") {
-					// This branch has no dpadPressed or slotActivated check. It relies on
-					// GetButtonDown firing once per press, and SelectSlot runs every frame.
-					if(Input.GetButtonDown(joystick + " XBox DPAD Left Mac")) { //Change slot
+					// This branch has no dpadPressed check. It relies on GetButtonDown firing once
+					// per press, and SelectSlot runs every frame.
+					if(Input.GetButtonDown(joystick + " XBox DPAD Left Mac") && !slotActivated) { //Change slot
 						selectedSlot--;
 					}
-					else if(Input.GetButtonDown(joystick + " XBox DPAD Right Mac")) {
+					else if(Input.GetButtonDown(joystick + " XBox DPAD Right Mac") && !slotActivated) {
 						selectedSlot++;
 					}
 
@@ -322,7 +322,7 @@ public class TankScript : MonoBehaviour {
 					else if(Input.GetAxis(joystick + " XBox DPAD Horizontal Linux")==0 && dpadPressed) {
 						dpadPressed = false;
 					}
-					else {
+					else if(!slotActivated) {
 						if(Input.GetButtonDown(joystick + " XBox DPAD Left Linux")) { //Change slot
 							selectedSlot--;
 						}
@@ -440,12 +440,12 @@ public class TankScript : MonoBehaviour {
 			}
 
 			Vector2 keyboardInput = new Vector2(0, 0);
-			if(Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.D)) {
+			if((Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.D)) && Input.GetAxis("Horizontal")!=0) {
 				// Only the sign of the axis is kept, so keyboard movement is always full speed in
 				// each direction.
 				keyboardInput = new Vector2(Mathf.Sign(Input.GetAxis("Horizontal")), keyboardInput.y);
 			}
-			if(Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.S)) {
+			if((Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.S)) && Input.GetAxis("Vertical")!=0) {
 				keyboardInput = new Vector2(keyboardInput.x, Mathf.Sign(Input.GetAxis("Vertical")));
 			}
 

@@ -213,6 +213,14 @@ public class DrivingTests : Match
         Run(1);
         Axis("1 XBox L Horizontal", 0);
         Assert.Equal(5, tank.GetComponent<Rigidbody>().velocity.magnitude, 0.001f);
+
+        // While a power-up is active the d-pad keeps its slot, and fire uses it.
+        Shells();
+        Button("1 XBox DPAD Left " + platform, true);
+        Button("1 XBox Fire " + platform, true);
+        Run(1);
+        Assert.Equal(0, tank.selectedSlot);
+        Assert.Equal(1, Shells());
     }
 
     [Fact]

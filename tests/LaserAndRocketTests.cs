@@ -38,12 +38,17 @@ public class LaserAndRocketTests : Match
     }
 
     [Fact]
-    public void ALaserTakesTwoLivesFromATank()
+    public void ALaserTakesTwoLivesFromATankThenStopsAndShrinksAway()
     {
         TankScript tank = Join();
         GameObject laser = Object.Instantiate(Prefab("Laser"), Vector3.zero, Quaternion.identity);
+        laser.GetComponent<LaserScript>().player = 2;
+        Run(5);
         Engine.Collide(laser.GetComponent<BoxCollider>(), tank.body.GetComponent<BoxCollider>(), Vector3.forward);
         Assert.Equal(0, tank.lives);
+        Assert.True(laser.GetComponent<Rigidbody>().isKinematic);
+        Run(6);
+        Assert.False(laser);
     }
 
     [Fact]
