@@ -78,7 +78,7 @@ public class GameScript : MonoBehaviour
                                     joysticks[i-1] = true;
                                     // Spawn points are stored four per level, so player 2 on level
                                     // 3 uses positions[1 + 2*4] = positions[9].
-                                    GameObject newTank = Instantiate(tank, new Vector3(positions[(players - 1) + (level - 1) * 4].x, 0, positions[(players - 1) + (level - 1) * 4].y), Quaternion.identity) as GameObject;
+                                    GameObject newTank = Instantiate(tank, new Vector3(positions[(players - 1) + (level - 1) * 4].x, 0, positions[(players - 1) + (level - 1) * 4].y), Quaternion.identity);
                                     TankScript tankScript = newTank.GetComponent<TankScript>();
                                     tankScript.SetColor(players - 1);
                                     tankScript.player = players;
@@ -122,7 +122,7 @@ public class GameScript : MonoBehaviour
                                 players += 1;
                                 playerCanvases[players - 1].transform.GetChild(0).GetComponent<Text>().text = "PK" + players;
                                 keyboard = true;
-                                GameObject newTank = Instantiate(tank, new Vector3(positions[(players - 1) + (level - 1) * 4].x, 0, positions[(players - 1) + (level - 1) * 4].y), Quaternion.identity) as GameObject;
+                                GameObject newTank = Instantiate(tank, new Vector3(positions[(players - 1) + (level - 1) * 4].x, 0, positions[(players - 1) + (level - 1) * 4].y), Quaternion.identity);
                                 TankScript tankScript = newTank.GetComponent<TankScript>();
                                 tankScript.SetColor(players - 1);
                                 tankScript.player = players;

@@ -60,7 +60,7 @@ public class LaserScript : MonoBehaviour
     {
         if (bounces > 0)
         {
-            GameObject newLaser = Instantiate(laserObject, transform.position, transform.rotation) as GameObject;
+            GameObject newLaser = Instantiate(laserObject, transform.position, transform.rotation);
             newLaser.transform.LookAt(newLaser.transform.position + direction);
             LaserScript laserScript = newLaser.GetComponent<LaserScript>();
             // The copy is made from laserObject, so its count is set from this segment's bounces.

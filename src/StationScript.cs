@@ -35,7 +35,7 @@ public class StationScript : MonoBehaviour
 
     void SpawnItem()
     {
-        GameObject item = Instantiate(items[Random.Range(0, items.Length)], transform.position, transform.rotation) as GameObject;
+        GameObject item = Instantiate(items[Random.Range(0, items.Length)], transform.position, transform.rotation);
         item.transform.parent = transform;
         // The item starts at 2% of its size and Appear grows it to full size.
         item.transform.localScale *= 0.02f;

@@ -476,7 +476,7 @@ public class TankScript : MonoBehaviour {
 	}
 
 	public void Fire(GameObject projectile, float inaccuracy = 0) {
-		GameObject projec = (GameObject)Instantiate(projectile, gunPoint.position, turret.transform.rotation);
+		GameObject projec = Instantiate(projectile, gunPoint.position, turret.transform.rotation);
 		projec.GetComponent<TrailRenderer>().material = coloredPieces[0].material;
 		projec.GetComponent<BulletScript>().player = player;
 		// The spread is split evenly, so an inaccuracy of 10 gives a random yaw between -5 and +5
@@ -616,7 +616,7 @@ public class TankScript : MonoBehaviour {
 			// The power-up goes into the first empty slot. When all three slots are full, nothing
 			// is added.
 			if(slotObjects[i]==null) {
-				GameObject note = (GameObject)Instantiate(powerup, slotsParent.transform.position + new Vector3(0, 1, 0), slotsParent.transform.rotation);
+				GameObject note = Instantiate(powerup, slotsParent.transform.position + new Vector3(0, 1, 0), slotsParent.transform.rotation);
 				note.GetComponent<PowerupScript>().slot = i;
 				note.GetComponent<PowerupScript>().player = this.gameObject;
 				note.transform.parent = slotsParent.transform;
