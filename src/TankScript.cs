@@ -213,7 +213,7 @@ public class TankScript : MonoBehaviour {
 				Vector2 joystickInput1 = new Vector2(Input.GetAxis(joystick + " PS4 R Horizontal"), Input.GetAxis(joystick + " PS4 R Vertical"));
 				// A dead zone, so stick drift does not turn the turret or move the reticule.
 				if(joystickInput1.magnitude>0.09f) {
-					float angle = Mathf.Atan2(joystickInput1.y, joystickInput1.x)*180/3.1415927f;
+					float angle = Mathf.Atan2(joystickInput1.y, joystickInput1.x)*180/Mathf.PI;
 					// Turn speed grows with the square of stick deflection, so small tilts turn
 					// slowly. The +45 offset matches the rotation used in MoveTank.
 					turret.localEulerAngles = new Vector3(0, Mathf.LerpAngle(turret.localEulerAngles.y, -angle+45, Time.deltaTime*15*Mathf.Pow(joystickInput1.magnitude,2)), 0);
@@ -349,7 +349,7 @@ public class TankScript : MonoBehaviour {
 				}
 				Vector2 joystickInput1 = new Vector2(Input.GetAxis(joystick + " XBox R Horizontal " + platform), Input.GetAxis(joystick + " XBox R Vertical " + platform));
 				if(joystickInput1.magnitude>0.09f) {
-					float angle = Mathf.Atan2(joystickInput1.y, joystickInput1.x)*180/3.1415927f;
+					float angle = Mathf.Atan2(joystickInput1.y, joystickInput1.x)*180/Mathf.PI;
 					// The Xbox right stick uses a cubic response, where the PS4 uses a square.
 					turret.localEulerAngles = new Vector3(0, Mathf.LerpAngle(turret.localEulerAngles.y, -angle+45, Time.deltaTime*15*Mathf.Pow(joystickInput1.magnitude,3)), 0);
 
@@ -458,7 +458,7 @@ public class TankScript : MonoBehaviour {
 	}
 
 	private void MoveTank(Vector2 direction) {
-		float angle = Mathf.Atan2(direction.y, direction.x)*180/3.1415927f;
+		float angle = Mathf.Atan2(direction.y, direction.x)*180/Mathf.PI;
 		// The body turns smoothly toward the input direction. lastAngle keeps that heading between
 		// frames and starts at 90 in Start.
 		float newAngle = Mathf.LerpAngle(lastAngle, angle, Time.deltaTime*10);
