@@ -210,18 +210,18 @@ public class TankScript : MonoBehaviour {
 						slotObjects[selectedSlot].GetComponent<PowerupScript>().Activate();
 					}
 				}
-				Vector2 joystickInput1 = new Vector2(Input.GetAxis(joystick + " PS4 R Horizontal"), Input.GetAxis(joystick + " PS4 R Vertical"));
+				Vector2 rightStickInput = new Vector2(Input.GetAxis(joystick + " PS4 R Horizontal"), Input.GetAxis(joystick + " PS4 R Vertical"));
 				// A dead zone, so stick drift does not turn the turret or move the reticule.
-				if(joystickInput1.magnitude>0.09f) {
-					float angle = Mathf.Atan2(joystickInput1.y, joystickInput1.x)*180/Mathf.PI;
+				if(rightStickInput.magnitude>0.09f) {
+					float angle = Mathf.Atan2(rightStickInput.y, rightStickInput.x)*180/Mathf.PI;
 					// Turn speed grows with the square of stick deflection, so small tilts turn
 					// slowly. The +45 offset matches the rotation used in MoveTank.
-					turret.localEulerAngles = new Vector3(0, Mathf.LerpAngle(turret.localEulerAngles.y, -angle+45, Time.deltaTime*15*Mathf.Pow(joystickInput1.magnitude,2)), 0);
+					turret.localEulerAngles = new Vector3(0, Mathf.LerpAngle(turret.localEulerAngles.y, -angle+45, Time.deltaTime*15*Mathf.Pow(rightStickInput.magnitude,2)), 0);
 
 					if(aimingReticule.activeSelf) {
 						// Range grows with how far the stick is pushed: full tilt gives
 						// maxDetectableRange, which is then capped at maxRange.
-						currentRange = joystickInput1.magnitude * maxDetectableRange;
+						currentRange = rightStickInput.magnitude * maxDetectableRange;
 						
 						if(currentRange > maxRange) {
 							currentRange = maxRange;
@@ -235,9 +235,9 @@ public class TankScript : MonoBehaviour {
 					currentRange = 0;
 					aimingReticule.transform.position = transform.position + new Vector3(0, 0.001f, 0);
 				}
-				Vector2 joystickInput2 = new Vector2(Input.GetAxis(joystick + " PS4 L Horizontal"), Input.GetAxis(joystick + " PS4 L Vertical"));
-				if(joystickInput2!=new Vector2(0,0)) { //Moving joystick
-					Vector2 direction = joystickInput2;
+				Vector2 leftStickInput = new Vector2(Input.GetAxis(joystick + " PS4 L Horizontal"), Input.GetAxis(joystick + " PS4 L Vertical"));
+				if(leftStickInput!=new Vector2(0,0)) { //Moving joystick
+					Vector2 direction = leftStickInput;
 					MoveTank(direction);
 				}
 			}
@@ -347,14 +347,14 @@ public class TankScript : MonoBehaviour {
 						slotObjects[selectedSlot].GetComponent<PowerupScript>().Activate();
 					}
 				}
-				Vector2 joystickInput1 = new Vector2(Input.GetAxis(joystick + " XBox R Horizontal " + platform), Input.GetAxis(joystick + " XBox R Vertical " + platform));
-				if(joystickInput1.magnitude>0.09f) {
-					float angle = Mathf.Atan2(joystickInput1.y, joystickInput1.x)*180/Mathf.PI;
+				Vector2 rightStickInput = new Vector2(Input.GetAxis(joystick + " XBox R Horizontal " + platform), Input.GetAxis(joystick + " XBox R Vertical " + platform));
+				if(rightStickInput.magnitude>0.09f) {
+					float angle = Mathf.Atan2(rightStickInput.y, rightStickInput.x)*180/Mathf.PI;
 					// The Xbox right stick uses a cubic response, where the PS4 uses a square.
-					turret.localEulerAngles = new Vector3(0, Mathf.LerpAngle(turret.localEulerAngles.y, -angle+45, Time.deltaTime*15*Mathf.Pow(joystickInput1.magnitude,3)), 0);
+					turret.localEulerAngles = new Vector3(0, Mathf.LerpAngle(turret.localEulerAngles.y, -angle+45, Time.deltaTime*15*Mathf.Pow(rightStickInput.magnitude,3)), 0);
 
 					if(aimingReticule.activeSelf) {
-						currentRange = joystickInput1.magnitude * maxDetectableRange;
+						currentRange = rightStickInput.magnitude * maxDetectableRange;
 						
 						if(currentRange > maxRange) {
 							currentRange = maxRange;
@@ -367,9 +367,9 @@ public class TankScript : MonoBehaviour {
 					aimingReticule.transform.position = transform.position + new Vector3(0, 0.001f, 0);
 				}
 				
-				Vector2 joystickInput2 = new Vector2(Input.GetAxis(joystick + " XBox L Horizontal"), Input.GetAxis(joystick + " XBox L Vertical"));
-				if(joystickInput2!=new Vector2(0,0)) { //Moving joystick
-					Vector2 direction = joystickInput2;
+				Vector2 leftStickInput = new Vector2(Input.GetAxis(joystick + " XBox L Horizontal"), Input.GetAxis(joystick + " XBox L Vertical"));
+				if(leftStickInput!=new Vector2(0,0)) { //Moving joystick
+					Vector2 direction = leftStickInput;
 					MoveTank(direction);
 				}
 			}
@@ -476,15 +476,15 @@ public class TankScript : MonoBehaviour {
 	}
 
 	public void Fire(GameObject projectile, float inaccuracy = 0) {
-		GameObject projec = Instantiate(projectile, gunPoint.position, turret.transform.rotation);
-		projec.GetComponent<TrailRenderer>().material = coloredPieces[0].material;
-		projec.GetComponent<BulletScript>().player = player;
+		GameObject newProjectile = Instantiate(projectile, gunPoint.position, turret.transform.rotation);
+		newProjectile.GetComponent<TrailRenderer>().material = coloredPieces[0].material;
+		newProjectile.GetComponent<BulletScript>().player = player;
 		// The spread is split evenly, so an inaccuracy of 10 gives a random yaw between -5 and +5
 		// degrees.
-		projec.transform.localEulerAngles += new Vector3(0, Random.Range(-inaccuracy/2, inaccuracy/2), 0);
+		newProjectile.transform.localEulerAngles += new Vector3(0, Random.Range(-inaccuracy/2, inaccuracy/2), 0);
 
 		// Keeps a fresh bullet from hitting the tank's own body at the gun point.
-		Physics.IgnoreCollision(body.GetComponent<BoxCollider>(), projec.GetComponent<CapsuleCollider>(), true);
+		Physics.IgnoreCollision(body.GetComponent<BoxCollider>(), newProjectile.GetComponent<CapsuleCollider>(), true);
 		GetComponent<AudioSource>().clip = sounds[0];
 		GetComponent<AudioSource>().Play();
 	}
@@ -616,17 +616,17 @@ public class TankScript : MonoBehaviour {
 			// The power-up goes into the first empty slot. When all three slots are full, nothing
 			// is added.
 			if(slotObjects[i]==null) {
-				GameObject note = Instantiate(powerup, slotsParent.transform.position + new Vector3(0, 1, 0), slotsParent.transform.rotation);
-				note.GetComponent<PowerupScript>().slot = i;
-				note.GetComponent<PowerupScript>().player = this.gameObject;
-				note.transform.parent = slotsParent.transform;
+				GameObject newPowerup = Instantiate(powerup, slotsParent.transform.position + new Vector3(0, 1, 0), slotsParent.transform.rotation);
+				newPowerup.GetComponent<PowerupScript>().slot = i;
+				newPowerup.GetComponent<PowerupScript>().player = this.gameObject;
+				newPowerup.transform.parent = slotsParent.transform;
 				// Slots are spaced 3 units apart: slot 0 at -3, slot 1 at 0, slot 2 at +3.
-				note.transform.localPosition += new Vector3(0, 0, -3+i*3);
-				slotObjects[i] = note;
+				newPowerup.transform.localPosition += new Vector3(0, 0, -3+i*3);
+				slotObjects[i] = newPowerup;
 
 				// The item starts at 2% of its size and Appear grows it back.
-				note.transform.localScale *= 0.02f;
-				StartCoroutine(Appear(note));
+				newPowerup.transform.localScale *= 0.02f;
+				StartCoroutine(Appear(newPowerup));
 				// Setting i to 3 ends the loop, so only one slot is filled.
 				i=3;
 			}
