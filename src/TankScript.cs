@@ -237,8 +237,7 @@ public class TankScript : MonoBehaviour {
 				}
 				Vector2 leftStickInput = new Vector2(Input.GetAxis(joystick + " PS4 L Horizontal"), Input.GetAxis(joystick + " PS4 L Vertical"));
 				if(leftStickInput!=new Vector2(0,0)) { //Moving joystick
-					Vector2 direction = leftStickInput;
-					MoveTank(direction);
+					MoveTank(leftStickInput);
 				}
 			}
 			else if(controllerType=="XBox") {
@@ -369,8 +368,7 @@ public class TankScript : MonoBehaviour {
 				
 				Vector2 leftStickInput = new Vector2(Input.GetAxis(joystick + " XBox L Horizontal"), Input.GetAxis(joystick + " XBox L Vertical"));
 				if(leftStickInput!=new Vector2(0,0)) { //Moving joystick
-					Vector2 direction = leftStickInput;
-					MoveTank(direction);
+					MoveTank(leftStickInput);
 				}
 			}
 		}
